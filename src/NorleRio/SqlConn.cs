@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Configuration;
 using System.Data;
 using System.Linq;
 using System.Data.Common;
@@ -149,7 +151,20 @@ namespace NorleRio
         public static Dictionary<string, string> LoadSettings(string cfgFileName)
         {
             Dictionary<string, string> dS = new Dictionary<string, string>();
-
+            if (cfgFileName == string.Empty)
+            {
+                NameValueCollection appSettings = ConfigurationManager.AppSettings;
+                foreach (string key in appSettings.AllKeys)
+                    dS[key] = appSettings[key];
+            }
+            else
+            {
+                ExeConfigurationFileMap map = new ExeConfigurationFileMap();
+                map.ExeConfigFilename = cfgFileName;
+                Configuration cfg = ConfigurationManager.OpenMappedExeConfiguration(map, ConfigurationUserLevel.None);
+                foreach (KeyValueConfigurationElement item in cfg.AppSettings.Settings)
+                    dS[item.Key] = item.Value;
+            }
             return dS;
         }
 
@@ -878,7 +893,8 @@ namespace NorleRio
 
         private string GetConnectionString(string ConnectName)
         {
-            return string.Empty; 
+            ConnectionStringSettings cs = ConfigurationManager.ConnectionStrings[ConnectName];
+            return (cs != null) ? cs.ConnectionString : string.Empty;
         }
 
         /// <summary>
