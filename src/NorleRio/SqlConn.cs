@@ -592,7 +592,7 @@ namespace NorleRio
                 {
                     if (nFields.Contains(fld.ToLower()))
                     {
-                        if ((nFields.Count() <= foundN) || (nFields[foundN] != fld))
+                        if ((nFields.Count() <= foundN) || (nFields[foundN] != fld.ToLower()))
                         {
                             foundNorder = false;
                         }
