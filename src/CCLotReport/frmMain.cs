@@ -213,6 +213,7 @@ namespace CCLotReport {
                 SqlStmt stmt = GetFBirdStmt();
                 SqlStmt stmt1 = GetFBirdStmt();
                 try {
+                    if (stmt == null) return;
                     string query = @"SELECT lot.name, lotaccum.* FROM lotaccum ";
                     query += @"left join lot on lotaccum.lot_id = lot.id WHERE rep_time>='{0}' and rep_time<='{1}' {2} order by lot_id, rep_time";
 
@@ -234,8 +235,8 @@ namespace CCLotReport {
                 } catch (Exception exc) {
                     MessageBox.Show (string.Format ("Export Excp: {0}", exc.Message));
                 } finally {
-                    stmt.Close ();
-                    stmt1.Close ();
+                    if (stmt != null) stmt.Close ();
+                    if (stmt1 != null) stmt1.Close ();
                 }
             } catch (Exception exc) {
                 MessageBox.Show (string.Format ("Exception trying to save CSV file: {0}", exc.Message));
@@ -268,6 +269,7 @@ namespace CCLotReport {
                 SqlStmt stmt = GetFBirdStmt();
                 SqlStmt stmt1 = GetFBirdStmt();
                 try {
+                    if (stmt == null) return;
                     string query = @"SELECT card.*, card_type.name As type_name, card_pool.name As group_name ";
                     query += @"FROM card LEFT JOIN card_type ON card_type.id = card.type_id LEFT JOIN card_pool ON card_pool.id = card.group_id ";
                     query += @"ORDER BY card.number";
@@ -302,8 +304,8 @@ namespace CCLotReport {
                 } catch (Exception exc) {
                     MessageBox.Show (string.Format ("Export Excp: {0}", exc.Message));
                 } finally {
-                    stmt.Close();
-                    stmt1.Close();
+                    if (stmt != null) stmt.Close();
+                    if (stmt1 != null) stmt1.Close();
                 }
 
             } catch (Exception exc) {

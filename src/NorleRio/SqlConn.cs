@@ -70,23 +70,27 @@ namespace NorleRio
             }
         }
         /// <summary>
-        /// Always commits; there is no rollback path. trans is cleared even if Commit throws.
+        /// Always commits; there is no rollback path. A failed commit puts its message in LastError
+        /// and returns false. trans is disposed and cleared either way.
         /// </summary>
-        public void EndTransaction()
+        public bool EndTransaction()
         {
+            bool rV = true;
             if (trans != null)
             {
                 try
                 {
                     trans.Commit();
-                    trans.Dispose();
                 }
                 catch (Exception e)
                 {
-                    string s = e.Message;
+                    LastError = e.Message;
+                    rV = false;
                 }
+                trans.Dispose();
                 trans = null;
             }
+            return rV;
         }
         public bool InTransaction() { return (trans != null); }
         public OdbcTransaction GetTransaction() { return trans; }
@@ -683,15 +687,17 @@ namespace NorleRio
                     Lfields.Add(cName); 
                 }
                 // The last group has no following row to trigger scoring, so it is scored here.
-                // Its name is kept only if it matches exactly or nothing matched before.
+                // Its name and score are kept only if it matches exactly or nothing matched before.
                 if ((idInc != 1) && (lName != excludeName.ToLower()) )
                 {
                     fRV = checkFields(Lfields, fields);
                     if (fRV > 0)
                     {
-                        idInc = fRV;
                         if ((fRV == 1) || (fName==String.Empty))
+                        {
+                            idInc = fRV;
                             fName = lName;
+                        }
                     }
                 }
             }

@@ -548,7 +548,9 @@ namespace NorleRio {
                                 }
                             } else
                                 r.Add("");
-                        } catch { }
+                        } catch (Exception e) {
+                            r.Add(e.Message);
+                        }
                     }
                     res.Add(r.ToArray());
                 }

@@ -41,8 +41,7 @@ namespace NorleRio {
 	/// <param name="salt">the salt</param>
         /// <returns>rubbish version</returns>
         public static string Encrypt(string s, string password, string salt) {
-            // On any failure the input is returned unchanged, and callers cannot tell that from
-            // success.
+            // Any failure, such as a null or too short salt, is thrown to the caller.
             string result = s;
 
             try {
@@ -68,7 +67,7 @@ namespace NorleRio {
                     result = Convert.ToBase64String(outStream.ToArray());
                 }
 
-            } catch { }
+            } catch { throw; }
             return result;
         }
         #endregion
@@ -102,8 +101,7 @@ namespace NorleRio {
 	/// <param name="salt">the salt</param>
         /// <returns>useful version</returns>
         public static string Decrypt(string s, string password, string salt) {
-            // Invalid base64, a wrong password or salt, or bad padding all return the input
-            // unchanged.
+            // Invalid base64, a wrong password or salt, or bad padding are thrown to the caller.
             string result = s;
 
             try {
@@ -121,7 +119,7 @@ namespace NorleRio {
                     }
                 }
 
-            } catch { }
+            } catch { throw; }
             return result;
         }
         #endregion

@@ -54,10 +54,19 @@ namespace NorleRio.Tests
             SqlStmt otherStmt = new SqlStmt(other);
             otherStmt.DoSQL("SELECT count(*) AS n FROM nr_trans");
             Assert.Equal(0, otherStmt.ifetch("n"));
-            conn.EndTransaction();
+            Assert.True(conn.EndTransaction());
             Assert.False(conn.InTransaction());
             otherStmt.DoSQL("SELECT count(*) AS n FROM nr_trans");
             Assert.Equal(2, otherStmt.ifetch("n"));
+            // A commit that the database refuses is reported, and the connection is free again.
+            TestDb.Exec(conn, "DROP TABLE IF EXISTS nr_defer");
+            TestDb.Exec(conn, "CREATE TABLE nr_defer (id integer UNIQUE DEFERRABLE INITIALLY DEFERRED)");
+            conn.StartTransaction();
+            TestDb.Exec(conn, "INSERT INTO nr_defer VALUES (?), (?)", 1, 1);
+            Assert.False(conn.EndTransaction());
+            Assert.Contains("nr_defer_id_key", conn.LastError);
+            Assert.False(conn.InTransaction());
+            TestDb.Exec(conn, "INSERT INTO nr_defer VALUES (?)", 2);
             conn.Close();
             other.Close();
         }
