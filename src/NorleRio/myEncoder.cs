@@ -41,7 +41,7 @@ namespace NorleRio {
 	/// <param name="salt">the salt</param>
         /// <returns>rubbish version</returns>
         public static string Encrypt(string s, string password, string salt) {
-            // Any failure, such as a null or too short salt, is thrown to the caller.
+            // Any failure, such as a null salt, is thrown to the caller.
             string result = s;
 
             try {
