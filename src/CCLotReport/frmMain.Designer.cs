@@ -161,7 +161,7 @@ namespace CCLotReport {
             this.Name = "frmMain";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Lot Count Report";
-            this.Load += new System.EventHandler (this.Form1_Load);
+            this.Load += new System.EventHandler (this.frmMain_Load);
             this.ResumeLayout (false);
             this.PerformLayout ();
 

@@ -163,7 +163,7 @@ namespace CCLotReport {
 
         #region Form Methods
 
-        private void Form1_Load(object sender, EventArgs e) {
+        private void frmMain_Load(object sender, EventArgs e) {
             // The default range runs from midnight five days ago to the current date. The time
             // pickers add the times of day.
             dtpSDate.Value = DateTime.Now.AddDays (-5.0).Date;
