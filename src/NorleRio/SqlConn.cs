@@ -63,9 +63,8 @@ namespace NorleRio
                 {
                     trans = connDb.BeginTransaction(System.Data.IsolationLevel.ReadCommitted);
                 }
-                catch (Exception e)
+                catch
                 {
-                    string s = e.Message;
                 }
             }
         }
@@ -525,13 +524,13 @@ namespace NorleRio
                     string valueFetch = "TABLE_NAME";
                     // The Views collection is taken as is. The Tables collection can also list
                     // views, so those rows are dropped by TABLE_TYPE.
-                    bool viewAdd2 = true; //WHEN vL=views VALUE IS "TABLE_NAME"
+                    bool addName = true; //WHEN vL=views VALUE IS "TABLE_NAME"
                     if (!view)
                     {
                         string tableType = dr.sfetch("TABLE_TYPE");
-                        viewAdd2 = tableType.ToLower() != "view";
+                        addName = tableType.ToLower() != "view";
                     }
-                    if (viewAdd2)
+                    if (addName)
                     {
                         string tName = owned + dr.sfetch(valueFetch);
                         tableNames.Add(tName);
@@ -828,9 +827,8 @@ namespace NorleRio
                 {
                 }
             }
-            catch (Exception e)
+            catch
             {
-                string ss = e.Message;
                 dT = new DataTable();
 
             }
