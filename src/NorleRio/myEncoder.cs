@@ -44,30 +44,27 @@ namespace NorleRio {
             // Any failure, such as a null salt, is thrown to the caller.
             string result = s;
 
-            try {
-                // Key and IV both come from one derivation. The key bytes are read first and the
-                // IV bytes next, and Decrypt must read them in the same order. With default
-                // RijndaelManaged sizes that is 32 key bytes, then 16 IV bytes.
-                DeriveBytes k1 = new Rfc2898DeriveBytes(password, Encoding.Unicode.GetBytes(salt));
-                RijndaelManaged c1 = new RijndaelManaged();
-                byte[] k2 = k1.GetBytes(c1.KeySize / 8);
-                byte[] iv = k1.GetBytes(c1.BlockSize / 8);
+            // Key and IV both come from one derivation. The key bytes are read first and the
+            // IV bytes next, and Decrypt must read them in the same order. With default
+            // RijndaelManaged sizes that is 32 key bytes, then 16 IV bytes.
+            DeriveBytes deriveBytes = new Rfc2898DeriveBytes(password, Encoding.Unicode.GetBytes(salt));
+            RijndaelManaged cipher = new RijndaelManaged();
+            byte[] key = deriveBytes.GetBytes(cipher.KeySize / 8);
+            byte[] iv = deriveBytes.GetBytes(cipher.BlockSize / 8);
 
-                ICryptoTransform e = c1.CreateEncryptor(k2, iv);
+            ICryptoTransform e = cipher.CreateEncryptor(key, iv);
 
-                // The writer and crypto stream must be disposed before ToArray, because disposing
-                // flushes the final padded block. Reading the stream earlier would lose the tail.
-                using (MemoryStream outStream = new MemoryStream()) {
-                    using (CryptoStream c = new CryptoStream(outStream, e, CryptoStreamMode.Write)) {
-                        // Text is written as UTF-16, matching the reader in Decrypt.
-                        using (StreamWriter w = new StreamWriter(c, Encoding.Unicode))
-                            w.Write(s);
-                    }
-
-                    result = Convert.ToBase64String(outStream.ToArray());
+            // The writer and crypto stream must be disposed before ToArray, because disposing
+            // flushes the final padded block. Reading the stream earlier would lose the tail.
+            using (MemoryStream outStream = new MemoryStream()) {
+                using (CryptoStream c = new CryptoStream(outStream, e, CryptoStreamMode.Write)) {
+                    // Text is written as UTF-16, matching the reader in Decrypt.
+                    using (StreamWriter w = new StreamWriter(c, Encoding.Unicode))
+                        w.Write(s);
                 }
 
-            } catch { throw; }
+                result = Convert.ToBase64String(outStream.ToArray());
+            }
             return result;
         }
         #endregion
@@ -104,22 +101,19 @@ namespace NorleRio {
             // Invalid base64, a wrong password or salt, or bad padding are thrown to the caller.
             string result = s;
 
-            try {
-                DeriveBytes k1 = new Rfc2898DeriveBytes(password, Encoding.Unicode.GetBytes(salt));
-                RijndaelManaged c1 = new RijndaelManaged();
-                byte[] k2 = k1.GetBytes(c1.KeySize / 8);
-                byte[] iv = k1.GetBytes(c1.BlockSize / 8);
+            DeriveBytes deriveBytes = new Rfc2898DeriveBytes(password, Encoding.Unicode.GetBytes(salt));
+            RijndaelManaged cipher = new RijndaelManaged();
+            byte[] key = deriveBytes.GetBytes(cipher.KeySize / 8);
+            byte[] iv = deriveBytes.GetBytes(cipher.BlockSize / 8);
 
-                ICryptoTransform d = c1.CreateDecryptor(k2, iv);
+            ICryptoTransform d = cipher.CreateDecryptor(key, iv);
 
-                using (MemoryStream inStream = new MemoryStream(Convert.FromBase64String(s))) {
-                    using (CryptoStream c = new CryptoStream(inStream, d, CryptoStreamMode.Read)) {
-                        using (StreamReader r = new StreamReader(c, Encoding.Unicode))
-                            result = r.ReadToEnd();
-                    }
+            using (MemoryStream inStream = new MemoryStream(Convert.FromBase64String(s))) {
+                using (CryptoStream c = new CryptoStream(inStream, d, CryptoStreamMode.Read)) {
+                    using (StreamReader r = new StreamReader(c, Encoding.Unicode))
+                        result = r.ReadToEnd();
                 }
-
-            } catch { throw; }
+            }
             return result;
         }
         #endregion
